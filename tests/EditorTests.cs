@@ -275,11 +275,12 @@ public class EditorTests
     {
         foreach (var layout in new[] { "TopSmall", "TopBig", "MiddleSmall", "MiddleBig", "BottomSmall", "BottomBig" })
             Do("send Canvas/NotificationDebug " + layout);
-        var notes = Find("").transform.GetComponentsInChildren<UINotification>().Skip(1).ToArray();
-        Assert.Equal(6, notes.Select(n => n.panel.anchoredPosition + " " + n.panel.sizeDelta).Distinct().Count());
-        Assert.All(notes, n => Assert.True(n.icon.gameObject.activeSelf));
-        Do("tap Canvas/" + notes[0].transform.GetSiblingIndex());
-        Assert.Equal(5, Notes().Length - 1);
+        // The tutorial's notification first, which a click does not close, then the six.
+        var notes = Find("").transform.GetComponentsInChildren<UINotification>();
+        Assert.Equal(6, notes.Skip(1).Select(n => n.panel.anchoredPosition + " " + n.panel.sizeDelta).Distinct().Count());
+        Assert.All(notes.Skip(1), n => Assert.True(n.icon.gameObject.activeSelf));
+        Do("tap Canvas/" + notes[0].transform.GetSiblingIndex(), "tap Canvas/" + notes[1].transform.GetSiblingIndex());
+        Assert.True(notes[0] != null && notes[1] == null);
 
         UINotification.ShowNotification(null, "Soon gone", 1, false, null, UINotificationParameters.TopSmall);
         Do("wait 0.5");

@@ -221,7 +221,7 @@ public static class Program
             line += " \"" + text.text + "\"";
         var image = t.GetComponent<Image>();
         if (image != null)
-            line += " [" + (image.sprite ? image.sprite.name : "") + (image.color.r == 0 ? ", green" : "") + "]";
+            line += " [" + (image.sprite ? image.sprite.name : "") + "]";
         Console.WriteLine(line);
         foreach (Transform child in t)
             Dump(child, indent + "  ");
