@@ -171,8 +171,9 @@ public static class Program
                     break;
                 case "tap":
                     var go = GameObject.Find(a[1]);
-                    if (go.GetComponent<Button>() != null)
-                        go.GetComponent<Button>().onClick.Invoke();
+                    var button = go.GetComponent<Button>();
+                    if (button != null)
+                        button.onClick.Invoke();
                     else
                         go.GetComponent<IPointerClickHandler>().OnPointerClick(new PointerEventData());
                     break;
