@@ -142,6 +142,10 @@ public class EditorTests
         Assert.True(old == null);
         Assert.Empty(FrameManager.Instance.sceneObjects);
         Assert.False(Find("PageSelector").activeSelf);
+
+        PageSelector.Instance.buttons.Add(UnityEngine.Object.Instantiate(PageSelector.Instance.buttons[0]));
+        Do("send Canvas/UIController PageButton_OnClick", "tap Canvas/PageSelector/Buttons/0");
+        Assert.DoesNotContain(PageSelector.Instance.buttons, b => b == null);
     }
 
     [Fact]

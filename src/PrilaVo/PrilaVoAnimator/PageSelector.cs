@@ -67,6 +67,7 @@ namespace PrilaVo.PrilaVoAnimator
             {
                 for (int i = pages.Count; i < buttons.Count; i++)
                     Destroy(buttons[i].gameObject);
+                buttons.RemoveRange(pages.Count, buttons.Count - pages.Count);
             }
         }
         public void SelectPage(int page)
