@@ -17,7 +17,7 @@ public class DialogWindow : MonoBehaviour {
 	public static DialogWindow Show(string text, AcceptHadler OnAccept = null, DiscardHandler OnDiscard = null)
 	{
 		var prefab = Resources.Load<DialogWindow>("Animator/Prefabs/DialogWindow");
-		var window = Instantiate(prefab) as DialogWindow;
+		var window = Instantiate(prefab);
 		// Reparenting can change scale, so it is reset to one afterwards.
 		UIManager.SetToFront (window.GetComponent<Canvas> ());
 		window.transform.localScale = Vector3.one;

@@ -42,7 +42,7 @@ public class UINotification : MonoBehaviour, IPointerClickHandler {
 	public static UINotification ShowNotification(Sprite icon, string text, float duration, bool closeOnClick, Action onClose, UINotificationParameters layout)
 	{
 		var prefab = Resources.Load<UINotification>("Animator/Prefabs/Notification");
-		var notification = Instantiate(prefab) as UINotification;
+		var notification = Instantiate(prefab);
 		UIManager.SetToFront (notification.GetComponent<Canvas> ());
 		notification.transform.localScale = Vector3.one;
 		notification.icon.sprite = icon;
