@@ -48,9 +48,8 @@ public class FacebookShare : MonoBehaviour
         { 
             Uri imageUri = new Uri(imageUrl);
             Uri linkUri = new Uri("https://play.google.com/store/apps/details?id="+Application.bundleIdentifier);
-            FacebookDelegate<IShareResult> shareCallback = ShareCallback;
 
-            FB.FeedShare(string.Empty, linkUri, "Check my new comics.", "Get app from Play Market: https://play.google.com/store/apps/details?id="+Application.bundleIdentifier, string.Empty, imageUri, string.Empty, shareCallback);
+            FB.FeedShare(string.Empty, linkUri, "Check my new comics.", "Get app from Play Market: https://play.google.com/store/apps/details?id="+Application.bundleIdentifier, string.Empty, imageUri, string.Empty, ShareCallback);
         
         }
         else

@@ -81,8 +81,7 @@ public class ImageSaver : MonoBehaviour
             if (c.y > maxY) maxY = c.y;
         }
 
-        Rect rect = new Rect(minX, minY, maxX - minX, maxY - minY);
-        return rect;
+        return new Rect(minX, minY, maxX - minX, maxY - minY);
     }
 
     public IEnumerator takeScreenShot(RectTransform view, bool share)
