@@ -71,7 +71,7 @@ public class ImageSaver : MonoBehaviour
         float minY = float.PositiveInfinity;
         float maxY = float.NegativeInfinity;
 
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < corners.Length; i++)
         {
             Vector3 c = RectTransformUtility.WorldToScreenPoint(null, corners[i]);
 
