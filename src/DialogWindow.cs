@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class DialogWindow : MonoBehaviour {
 
-	public delegate void AcceptHadler();
+	public delegate void AcceptHandler();
 	public delegate void DiscardHandler();
 
 	public Button acceptButton;
@@ -14,7 +14,7 @@ public class DialogWindow : MonoBehaviour {
 	/// <summary>
 	/// Both callbacks are optional; either button closes the window after its callback runs.
 	/// </summary>
-	public static DialogWindow Show(string text, AcceptHadler OnAccept = null, DiscardHandler OnDiscard = null)
+	public static DialogWindow Show(string text, AcceptHandler OnAccept = null, DiscardHandler OnDiscard = null)
 	{
 		var prefab = Resources.Load<DialogWindow>("Animator/Prefabs/DialogWindow");
 		var window = Instantiate(prefab);

@@ -149,17 +149,17 @@ public class FacebookShare : MonoBehaviour
     /// </summary>
     public string[] Substrings(string str, 
         string left, string right, int startIndex,
-        StringComparison comparsion = StringComparison.Ordinal)
+        StringComparison comparison = StringComparison.Ordinal)
     {
         var result = new List<string>();
         int from = startIndex;
         while (true)
         {
-            int start = str.IndexOf(left, from, comparsion);
+            int start = str.IndexOf(left, from, comparison);
             if (start == -1) break;
             start += left.Length;
 
-            int end = str.IndexOf(right, start, comparsion);
+            int end = str.IndexOf(right, start, comparison);
             if (end == -1) break;
             int length = end - start;
 
