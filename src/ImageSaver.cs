@@ -97,11 +97,11 @@ public class ImageSaver : MonoBehaviour
         int height = Convert.ToInt32(screenRect.height);
 		
 		
-        Vector2 temp = view.transform.position;
+        Vector2 position = view.transform.position;
 		
         // Integer division: a width of 501 gives an offset of 250.
-        float startX = temp.x - width / 2;
-        float startY = temp.y - height / 2;
+        float startX = position.x - width / 2;
+        float startY = position.y - height / 2;
 		
         // RGB24 drops transparency.
         Texture2D tex = new Texture2D(width, height, TextureFormat.RGB24, false);

@@ -37,29 +37,29 @@ public class Tutorial : MonoBehaviour {
 		sharePanel      .SetActive(state == State.Share);
 		// The previous step's notification is closed before the next one opens, so only one is
 		// ever visible.
-		if (not != null)
-			not.Close();
+		if (notification != null)
+			notification.Close();
 
 		switch (state)
 		{
 			case State.Start:
-				not = UINotification.ShowNotification(null, XLocalization.Get("Tut1"), 0, false, null, UINotificationParameters.MiddleSmall);
+				notification = UINotification.ShowNotification(null, XLocalization.Get("Tut1"), 0, false, null, UINotificationParameters.MiddleSmall);
 				state = State.SelectScene;
 				break;
 			case State.SelectScene:
-				not = UINotification.ShowNotification(null, XLocalization.Get("Tut4"), 0, false, null, UINotificationParameters.TopSmall);
+				notification = UINotification.ShowNotification(null, XLocalization.Get("Tut4"), 0, false, null, UINotificationParameters.TopSmall);
 				state = State.ChangeZoom;
 				break;
 			case State.ChangeZoom:
-				not = UINotification.ShowNotification(null, XLocalization.Get("Tut6"), 0, false, null, UINotificationParameters.TopSmall);
+				notification = UINotification.ShowNotification(null, XLocalization.Get("Tut6"), 0, false, null, UINotificationParameters.TopSmall);
 				state = State.Share;
 				break;
 			case State.Share:
-				not = UINotification.ShowNotification(null, XLocalization.Get("Tut7"), 0, false, null, UINotificationParameters.TopSmall);
+				notification = UINotification.ShowNotification(null, XLocalization.Get("Tut7"), 0, false, null, UINotificationParameters.TopSmall);
 				state = State.Complete;
 				break;
 			case State.Complete:
-				not = UINotification.ShowNotification(null, XLocalization.Get("Tut9"), 0, false, null, UINotificationParameters.MiddleSmall);
+				notification = UINotification.ShowNotification(null, XLocalization.Get("Tut9"), 0, false, null, UINotificationParameters.MiddleSmall);
 				state = State.Close;
 				break;
 			case State.Close:
@@ -78,7 +78,7 @@ public class Tutorial : MonoBehaviour {
 		NextState();
 	}
 
-	UINotification not = null;
+	UINotification notification = null;
 	PrilaVo.PrilaVoAnimator.SceneObject tutObj = null;
 	// Update is called once per frame
 	void Update () {
